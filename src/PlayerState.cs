@@ -1,0 +1,13 @@
+using UnityEngine;
+
+public class PlayerState : MonoBehaviour {
+
+    void Start() {
+
+    }
+
+    void Update() {
+
+    }
+
+}

@@ -1,0 +1,63 @@
+using UnityEngine;
+
+namespace TMPro.Examples
+{
+    /// <summary>
+    /// Spawns NumberOfNPC overlapping yellow '@' labels at the origin to compare TextMeshPro with
+    /// legacy TextMesh.
+    /// </summary>
+    public class Benchmark03 : MonoBehaviour
+    {
+
+        public int SpawnType;
+
+        public int NumberOfNPC = 12;
+
+        public Font TheFont;
+
+
+        void Awake()
+        {
+        }
+
+
+
+        // Use this for initialization
+        void Start()
+        {
+            for (int i = 0; i < NumberOfNPC; i++)
+            {
+                // A value of 0 selects TextMeshPro. Any other value uses TextMesh, which needs
+                // TheFont assigned.
+                if (SpawnType == 0)
+                {
+                    GameObject go = new GameObject();
+                    go.transform.position = new Vector3(0.0f, 0.0f, 0);
+
+
+                    TextMeshPro text = go.AddComponent<TextMeshPro>();
+                    text.alignment = TextAlignmentOptions.Center;
+                    text.fontSize = 96;
+                    text.text = "@";
+                    text.color = new Color32(255, 255, 0, 255);
+                }
+                else
+                {
+                    GameObject go = new GameObject();
+                    go.transform.position = new Vector3(0.0f, 0.0f, 0);
+
+                    TextMesh textMesh = go.AddComponent<TextMesh>();
+                    // TextMesh draws with its renderer's material, so it gets the font's own
+                    // material to match the font set below.
+                    textMesh.GetComponent<Renderer>().sharedMaterial = TheFont.material;
+                    textMesh.font = TheFont;
+                    textMesh.anchor = TextAnchor.MiddleCenter;
+                    textMesh.fontSize = 96;
+                    textMesh.color = new Color32(255, 255, 0, 255);
+                    textMesh.text = "@";
+                }
+            }
+
+        }
+    }
+}
