@@ -1,0 +1,142 @@
+using TMPro;
+using UnityEngine;
+using UnityEngine.UI;
+
+/// <summary>The local match scene as the game's would hold it: the menu's lasting managers, the arena, the HUD and DeathManager with its prefabs.</summary>
+public static class LocalScene
+{
+    public const float ArenaRadius = 8f, WallRadius = 12f;
+    public static readonly Color[] Colors = { Color.red, Color.cyan, Color.yellow, Color.green };
+
+    public static void Create(int players, bool bots, int fillCount, float gameTime)
+    {
+        Build.Make<PlayerCountManager>("PlayerCountManager", p =>
+        {
+            p.playerCount = players;
+            p.botEnabled = bots;
+            p.minPlayersBotFillCount = fillCount;
+            p.timeForGame = gameTime;
+        });
+        Build.Make<ColorManager>("ColorManager", c =>
+        {
+            c.originalColors = (Color[])Colors.Clone();
+            c.playerColors = (Color[])Colors.Clone();
+            c.playerWeapons = new[] { new Sprite { name = "Weapon" } };
+        });
+        Build.Make<AdmobAdManager>("AdmobAdManager", a => a.interstitialID = "interstitial");
+        Build.Make<ShowAdAfterGame>("ShowAdAfterGame");
+        Build.Make<StatisticsManager>("StatisticsManager");
+        Build.Make<AnalyticsGameDuration>("AnalyticsGameDuration");
+        Arena();
+        Build.Make<TextMeshPro>("TimeLeftText");
+        TextMeshProUGUI[] statistics = new TextMeshProUGUI[players];
+        for (int i = 0; i < players; i++)
+        {
+            int id = i;
+            Build.Make<PlayerScoreText>("PlayerScoreText" + id, s => { s.playerID = id; s.gameObject.AddComponent<TextMeshPro>(); });
+            Build.Make<PlayerControlButton>("PlayerControlButton" + id, b => { b.controlID = id; b.gameObject.AddComponent<Button>(); });
+            statistics[i] = Build.Make<TextMeshProUGUI>("KilledPlayers" + id);
+        }
+        Build.Make<StatisticsPanel>("StatisticsPanel", s =>
+        {
+            s.gameObject.AddComponent<Animator>();
+            s.gameObject.AddComponent<AnimationManager>();
+            s.killedPlayerTexts = statistics;
+        });
+        GameObject playlist = new GameObject("GameOverPlaylist");
+        playlist.SetActive(false);
+        GameObject hit = HitParticles(), death = Effect("PlayerDeathParticles", false);
+        GameObject plus = Effect("PlusScoreText", true), spawn = Effect("PlayerSpawnText", true);
+        GameObject player = Player("Player", false, hit, death, plus, spawn), bot = Player("Bot", true, hit, death, plus, spawn);
+        Build.Make<DeathManager>("DeathManager", d =>
+        {
+            d.playerPrefab = player;
+            d.botPrefab = bot;
+            d.gameOverPlaylist = playlist;
+        });
+    }
+
+    /// <summary>The arena disc, the wall a flipped player lands on, and spawn points above the disc.</summary>
+    static void Arena()
+    {
+        GameObject arena = new GameObject("Arena") { tag = "Arena", layer = Build.GroundLayer };
+        Build.Circle(arena, ArenaRadius);
+        for (int i = 0; i < 36; i++)
+        {
+            GameObject wall = new GameObject("Wall") { layer = Build.GroundLayer };
+            wall.transform.rotation = Quaternion.Euler(0, 0, i * 10);
+            wall.transform.position = wall.transform.up * (WallRadius + 0.5f);
+            wall.AddComponent<BoxCollider2D>().size = new Vector2(2.3f, 1f);
+        }
+        for (int i = 0; i < 8; i++)
+        {
+            GameObject spawn = new GameObject("SpawnPosition") { tag = "SpawnPosition" };
+            spawn.transform.position = Quaternion.Euler(0, 0, i * 45) * Vector3.up * (ArenaRadius + 1f);
+        }
+    }
+
+    static GameObject Player(string name, bool bot, GameObject hit, GameObject death, GameObject plus, GameObject spawn)
+    {
+        return Engine.Prefab(name, p =>
+        {
+            p.tag = "Player";
+            p.layer = Build.PlayerLayer;
+            p.AddComponent<SpriteRenderer>();
+            p.AddComponent<Animator>();
+            p.AddComponent<Rigidbody2D>();
+            Build.Circle(p, 0.5f);
+            PlayerMovement move = p.AddComponent<PlayerMovement>();
+            move.gravity = 10;
+            move.groundLayerMask = 1 << Build.GroundLayer;
+            move.groundCheck = Build.Child(p, "GroundCheck", new Vector3(0, -0.5f, 0)).transform;
+            GameObject kill = Build.Child(p, "KillArea", new Vector3(0.6f, 0, 0));
+            Build.Circle(kill, 0.35f, true);
+            kill.AddComponent<PlayerKillArea>();
+            move.myKillArea = kill.transform;
+            move.shieldIndicatorParticles = Build.Child(p, "ShieldIndicator", Vector3.zero);
+            move.shieldIndicatorParticles.SetActive(false);
+            move.playerHitParticles = hit;
+            move.playerDeathParticles = death;
+            move.plusScoreTextPrefab = plus;
+            move.playerSpawnTextPrefab = spawn;
+            p.AddComponent<PlayerColor>();
+            if (bot)
+            {
+                move.playerID = -1;
+                p.AddComponent<BotMovement>();
+            }
+        });
+    }
+
+    /// <summary>A short-lived effect, with a text child when it shows one.</summary>
+    public static GameObject Effect(string name, bool text)
+    {
+        return Engine.Prefab(name, e =>
+        {
+            e.AddComponent<WaitAndDestroy>().timeToWait = 1;
+            if (text) Build.Child(e, "Text", Vector3.zero).AddComponent<TextMeshPro>();
+        });
+    }
+
+    /// <summary>The hit particles: bubbles that fly off and leave stains on the arena.</summary>
+    static GameObject HitParticles()
+    {
+        GameObject stain = Engine.Prefab("Stain", s =>
+        {
+            s.AddComponent<SpriteRenderer>();
+            s.AddComponent<StainLayer>();
+        });
+        return Engine.Prefab("PlayerHitParticles", e =>
+        {
+            e.AddComponent<WaitAndDestroy>().timeToWait = 3;
+            for (int i = 0; i < 3; i++)
+            {
+                GameObject bubble = Build.Child(e, "StainBubble", Vector3.zero);
+                bubble.AddComponent<SpriteRenderer>();
+                bubble.AddComponent<Rigidbody2D>();
+                Build.Circle(bubble, 0.1f, true);
+                bubble.AddComponent<StainBubble>().stainPrefab = stain;
+            }
+        });
+    }
+}

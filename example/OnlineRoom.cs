@@ -1,0 +1,9 @@
+using UnityEngine;
+
+public static class OnlineRoom
+{
+    public static void Run()
+    {
+        Engine.Reset();
+    }
+}
