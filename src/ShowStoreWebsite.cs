@@ -17,7 +17,7 @@ public class ShowStoreWebsite : MonoBehaviour {
 		Debug.Log("Rate App: " + storeURL);
 		Application.OpenURL(storeURL);
 
-		PlayerPrefs.SetInt("AppAlreadyRated",1);
+		PlayerPrefs.SetInt("AppWasRated",1);
 
 	}
 }
