@@ -69,7 +69,7 @@ public class SpeedBonusOnline : Photon.MonoBehaviour
         if (myBonusType == BonusType.Life)
         {
             int id = playerToTest.playerID;
-            DeathManager.instance.AddPlayerLife(id, 1);
+            DeathManagerOnline.instance.AddPlayerLife(id, 1);
         }
         Instantiate(collectBonusParticles, transform.position, Quaternion.identity);
     }
