@@ -5,7 +5,8 @@ using UnityEngine.UI;
 /// <summary>The local match scene as the game's would hold it: the menu's lasting managers, the arena, the HUD and DeathManager with its prefabs.</summary>
 public static class LocalScene
 {
-    public const float ArenaRadius = 8f, WallRadius = 12f;
+    // RunRadius and WallRunRadius: where a player's centre runs on the disc and, flipped, on the wall
+    public const float ArenaRadius = 8f, WallRadius = 12f, RunRadius = 8.7f, WallRunRadius = 11.35f;
     public static readonly Color[] Colors = { Color.red, Color.cyan, Color.yellow, Color.green };
 
     public static void Create(int players, bool bots, int fillCount, float gameTime)
@@ -73,6 +74,48 @@ public static class LocalScene
             GameObject spawn = new GameObject("SpawnPosition") { tag = "SpawnPosition" };
             spawn.transform.position = Quaternion.Euler(0, 0, i * 45) * Vector3.up * (ArenaRadius + 1f);
         }
+    }
+
+    /// <summary>The match's pickups on the runners' paths (disc at RunRadius, wall at WallRunRadius) and a portal pair on the disc path.</summary>
+    public static void Pickups()
+    {
+        Pickup(SpeedBonus.BonusType.Speed, OnCircle(20, RunRadius));
+        Pickup(SpeedBonus.BonusType.Shield, OnCircle(200, RunRadius));
+        Pickup(SpeedBonus.BonusType.Life, OnCircle(110, WallRunRadius));
+        Pickup(SpeedBonus.BonusType.Speed, OnCircle(290, WallRunRadius), true);
+        Portals(OnCircle(65, RunRadius), OnCircle(245, RunRadius));
+    }
+
+    /// <summary>A speed, shield or life pickup (an optional crystal when asked) with its particles.</summary>
+    public static SpeedBonus Pickup(SpeedBonus.BonusType type, Vector3 at, bool optional = false)
+    {
+        return Build.Make<SpeedBonus>((optional ? "Optional" : "") + type + "Bonus", b =>
+        {
+            b.transform.position = at;
+            b.myBonusType = type;
+            b.isOptionalSpeedBonus = optional;
+            b.collectBonusParticles = Effect("CollectBonusParticles", false);
+            b.bonusReadyParticles = Effect("BonusReadyParticles", false);
+            Build.Circle(b.gameObject, 0.5f, true);
+        });
+    }
+
+    /// <summary>Two portals, each leading to the other.</summary>
+    public static Portal[] Portals(Vector3 at, Vector3 other)
+    {
+        Portal[] pair = { Build.Make<Portal>("Portal", p => p.transform.position = at), Build.Make<Portal>("Portal", p => p.transform.position = other) };
+        foreach (Portal p in pair)
+        {
+            p.otherPortal = pair[pair[0] == p ? 1 : 0].transform;
+            Build.Circle(p.gameObject, 0.5f, true);
+        }
+        return pair;
+    }
+
+    /// <summary>The point at an angle (degrees from the right, counterclockwise) and distance from the arena's centre.</summary>
+    public static Vector3 OnCircle(float angle, float radius)
+    {
+        return Quaternion.Euler(0, 0, angle) * Vector3.right * radius;
     }
 
     static GameObject Player(string name, bool bot, GameObject hit, GameObject death, GameObject plus, GameObject spawn)
