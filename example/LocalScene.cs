@@ -58,7 +58,7 @@ public static class LocalScene
     }
 
     /// <summary>The arena disc, the wall a flipped player lands on, and spawn points above the disc.</summary>
-    static void Arena()
+    public static void Arena()
     {
         GameObject arena = new GameObject("Arena") { tag = "Arena", layer = Build.GroundLayer };
         Build.Circle(arena, ArenaRadius);
@@ -122,22 +122,12 @@ public static class LocalScene
     {
         return Engine.Prefab(name, p =>
         {
-            p.tag = "Player";
-            p.layer = Build.PlayerLayer;
-            p.AddComponent<SpriteRenderer>();
-            p.AddComponent<Animator>();
-            p.AddComponent<Rigidbody2D>();
-            Build.Circle(p, 0.5f);
             PlayerMovement move = p.AddComponent<PlayerMovement>();
+            (move.groundCheck, move.shieldIndicatorParticles, GameObject kill) = Body(p);
             move.gravity = 10;
             move.groundLayerMask = 1 << Build.GroundLayer;
-            move.groundCheck = Build.Child(p, "GroundCheck", new Vector3(0, -0.5f, 0)).transform;
-            GameObject kill = Build.Child(p, "KillArea", new Vector3(0.6f, 0, 0));
-            Build.Circle(kill, 0.35f, true);
             kill.AddComponent<PlayerKillArea>();
             move.myKillArea = kill.transform;
-            move.shieldIndicatorParticles = Build.Child(p, "ShieldIndicator", Vector3.zero);
-            move.shieldIndicatorParticles.SetActive(false);
             move.playerHitParticles = hit;
             move.playerDeathParticles = death;
             move.plusScoreTextPrefab = plus;
@@ -149,6 +139,23 @@ public static class LocalScene
                 p.AddComponent<BotMovement>();
             }
         });
+    }
+
+    /// <summary>What a runner prefab holds beside its own scripts; gives its ground check, shield indicator and kill area.</summary>
+    public static (Transform, GameObject, GameObject) Body(GameObject p)
+    {
+        p.tag = "Player";
+        p.layer = Build.PlayerLayer;
+        p.AddComponent<SpriteRenderer>();
+        p.AddComponent<Animator>();
+        p.AddComponent<Rigidbody2D>();
+        Build.Circle(p, 0.5f);
+        Transform ground = Build.Child(p, "GroundCheck", new Vector3(0, -0.5f, 0)).transform;
+        GameObject kill = Build.Child(p, "KillArea", new Vector3(0.6f, 0, 0));
+        Build.Circle(kill, 0.35f, true);
+        GameObject shield = Build.Child(p, "ShieldIndicator", Vector3.zero);
+        shield.SetActive(false);
+        return (ground, shield, kill);
     }
 
     /// <summary>A short-lived effect, with a text child when it shows one.</summary>

@@ -18,7 +18,7 @@ public static class OnlineScene
         Build.Make<AdmobAdManager>("AdmobAdManager", a => a.interstitialID = "interstitial");
         Build.Make<ShowAdAfterGame>("ShowAdAfterGame");
         Build.Make<SupportLogger>("SupportLogger");
-        Arena();
+        LocalScene.Arena();
         Build.Make<PlayerControlButtonOnline>("PlayerControlButton", b => b.gameObject.AddComponent<Button>());
         for (int i = 0; i < LocalScene.Colors.Length; i++)
         {
@@ -54,47 +54,18 @@ public static class OnlineScene
         Build.Make<OnJoinedInstantiateCatchYouPlayer>("OnJoinedInstantiate", o => o.prefabsToInstantiate = new[] { player });
     }
 
-    /// <summary>The arena disc, the wall ring and spawn points above the disc, as in the local match.</summary>
-    static void Arena()
-    {
-        GameObject arena = new GameObject("Arena") { tag = "Arena", layer = Build.GroundLayer };
-        Build.Circle(arena, LocalScene.ArenaRadius);
-        for (int i = 0; i < 36; i++)
-        {
-            GameObject wall = new GameObject("Wall") { layer = Build.GroundLayer };
-            wall.transform.rotation = Quaternion.Euler(0, 0, i * 10);
-            wall.transform.position = wall.transform.up * (LocalScene.WallRadius + 0.5f);
-            wall.AddComponent<BoxCollider2D>().size = new Vector2(2.3f, 1f);
-        }
-        for (int i = 0; i < 8; i++)
-        {
-            GameObject spawn = new GameObject("SpawnPosition") { tag = "SpawnPosition" };
-            spawn.transform.position = Quaternion.Euler(0, 0, i * 45) * Vector3.up * (LocalScene.ArenaRadius + 1f);
-        }
-    }
-
     /// <summary>A networked player (found by name), a bot when it has BotMovement_Online.</summary>
     static GameObject Player(string name, bool bot, GameObject hit, GameObject death, GameObject plus, GameObject spawn)
     {
         return Engine.Prefab(name, p =>
         {
-            p.tag = "Player";
-            p.layer = Build.PlayerLayer;
             p.AddComponent<PhotonView>();
-            p.AddComponent<SpriteRenderer>();
-            p.AddComponent<Animator>();
-            p.AddComponent<Rigidbody2D>();
-            Build.Circle(p, 0.5f);
             PlayerMovementOnline move = p.AddComponent<PlayerMovementOnline>();
+            (move.groundCheck, move.shieldIndicatorParticles, GameObject kill) = LocalScene.Body(p);
             move.gravity = 10;
             move.groundLayerMask = 1 << Build.GroundLayer;
-            move.groundCheck = Build.Child(p, "GroundCheck", new Vector3(0, -0.5f, 0)).transform;
-            GameObject kill = Build.Child(p, "KillArea", new Vector3(0.6f, 0, 0));
-            Build.Circle(kill, 0.35f, true);
             kill.AddComponent<PlayerKillAreaOnline>();
             move.myKillArea = kill.transform;
-            move.shieldIndicatorParticles = Build.Child(p, "ShieldIndicator", Vector3.zero);
-            move.shieldIndicatorParticles.SetActive(false);
             move.playerHitParticles = hit;
             move.playerDeathParticles = death;
             move.plusScoreTextPrefab = plus;
