@@ -17,7 +17,6 @@ namespace UnityEngine
         readonly Dictionary<string, int> ints = new Dictionary<string, int>();
 
         public string currentState { get; private set; }
-        public List<string> playedStates { get; } = new List<string>();
 
         public void AddStateBehaviour(string state, StateMachineBehaviour behaviour)
         {
@@ -28,7 +27,6 @@ namespace UnityEngine
         public void Play(string stateName)
         {
             currentState = stateName;
-            playedStates.Add(stateName);
             if (!enabled || !stateBehaviours.TryGetValue(stateName, out var list)) return;
             foreach (var b in list.ToArray()) b.OnStateEnter(this, new AnimatorStateInfo(), 0);
         }

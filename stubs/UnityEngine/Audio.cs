@@ -11,14 +11,12 @@ namespace UnityEngine
         public float pitch { get; set; } = 1f;
         public AudioClip clip { get; set; }
         public bool isPlaying { get; private set; }
-        public int playCount { get; private set; }
         public AudioClip lastPlayedClip { get; private set; }
 
         public void Play()
         {
             if (!enabled) { Console.WriteLine("[Audio] cannot play a disabled AudioSource"); return; }
             isPlaying = true;
-            playCount++;
             lastPlayedClip = clip;
         }
     }

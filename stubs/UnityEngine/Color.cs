@@ -16,7 +16,6 @@ namespace UnityEngine
         public static Color blue => new Color(0, 0, 1);
         public static Color cyan => new Color(0, 1, 1);
         public static Color yellow => new Color(1, 0.92156863f, 0.015686275f);
-        public static Color clear => new Color(0, 0, 0, 0);
         public static implicit operator Color(Color32 c) => new Color(c.r / 255f, c.g / 255f, c.b / 255f, c.a / 255f);
         public static implicit operator Color32(Color c) => new Color32(B(c.r), B(c.g), B(c.b), B(c.a));
         static byte B(float f) => (byte)MathF.Round(Mathf.Clamp01(f) * 255f);

@@ -63,7 +63,7 @@ namespace UnityEngine
         /// <summary>This object's components, then those of its active children, depth first.</summary>
         public T[] GetComponentsInChildren<T>()
         {
-            return Engine.Hierarchy(this).Where(g => g == this || g.activeInHierarchy || (g.isTemplate && g.activeSelf))
+            return Engine.Hierarchy(this).Where(g => g == this || g.activeInHierarchy)
                 .SelectMany(g => g.components).Where(c => !c.destroyed).OfType<T>().ToArray();
         }
 
@@ -96,8 +96,6 @@ namespace UnityEngine
         static Vector3 Div(Vector3 a, Vector3 b) { return new Vector3(a.x / b.x, a.y / b.y, a.z / b.z); }
 
         public Transform root { get { return parentField == null ? this : parentField.root; } }
-        public int childCount { get { return children.Count; } }
-        public Transform GetChild(int index) { return children[index]; }
 
         /// <summary>Setting the parent keeps the world position, rotation and (roughly) scale.</summary>
         public Transform parent
@@ -131,10 +129,8 @@ namespace UnityEngine
             set { localRotation = parentField == null ? value : Quaternion.Inverse(parentField.rotation) * value; }
         }
 
-        public Vector3 eulerAngles { get { return rotation.eulerAngles; } set { rotation = Quaternion.Euler(value); } }
         public Vector3 up { get { return rotation * Vector3.up; } }
         public Vector3 right { get { return rotation * Vector3.right; } }
-        public Vector3 forward { get { return rotation * Vector3.forward; } }
 
         public Vector3 TransformPoint(Vector3 p)
         {

@@ -22,7 +22,6 @@ namespace UnityEngine
         public static int Clamp(int v, int min, int max) => v < min ? min : v > max ? max : v;
         public static float Clamp01(float v) => Clamp(v, 0f, 1f);
         public static int CeilToInt(float f) => (int)MathF.Ceiling(f);
-        public static int FloorToInt(float f) => (int)MathF.Floor(f);
         public static int RoundToInt(float f) => (int)MathF.Round(f, MidpointRounding.ToEven);
         public static float Lerp(float a, float b, float t) => a + (b - a) * Clamp01(t);
         public static float Repeat(float t, float length) => Clamp(t - MathF.Floor(t / length) * length, 0f, length);

@@ -137,7 +137,6 @@ namespace UnityEngine
             Logs.Add(message + "");
             if (printLogs) Console.WriteLine(message);
         }
-        public static void LogError(object message) { Log("Error: " + message); }
         public static void DrawLine(Vector3 start, Vector3 end, Color color) { }
 
         internal static void ResetState() { Logs.Clear(); }

@@ -6,7 +6,6 @@ namespace UnityEngine
         const int DefaultSeed = 12345;
         static System.Random rng = new System.Random(DefaultSeed);
 
-        public static void InitState(int seed) { rng = new System.Random(seed); }
         internal static void ResetState() { rng = new System.Random(DefaultSeed); }
 
         public static float value => (float)(rng.Next() / (double)(int.MaxValue - 1));

@@ -25,7 +25,6 @@ namespace UnityEngine
     {
         readonly Dictionary<string, float> floats = new Dictionary<string, float>();
         readonly Dictionary<string, Color> colors = new Dictionary<string, Color>();
-        public bool isEmpty => floats.Count == 0 && colors.Count == 0;
         public void SetFloat(string name, float value) => floats[name] = value;
         public void SetColor(string name, Color value) => colors[name] = value;
         public float GetFloat(string name) => floats.TryGetValue(name, out float v) ? v : 0f;
