@@ -160,7 +160,6 @@ namespace UnityEngine
 
         static IEnumerable<Vector2> Corners(Collider2D box)
         {
-            Vector2 far = box.Center + new Vector2(1e4f, 1e4f);
             foreach (Vector2 d in new[] { new Vector2(1, 1), new Vector2(1, -1), new Vector2(-1, 1), new Vector2(-1, -1) })
                 yield return box.Closest(box.Center + d * 1e4f);
         }
