@@ -95,6 +95,13 @@ namespace UnityEngine
         Vector2 ToLocal(Vector2 p) { return Quaternion.Inverse(transform.rotation) * (Vector3)(p - Center); }
         Vector2 ToWorld(Vector2 p) { return Center + (Vector2)(transform.rotation * (Vector3)p); }
 
+        internal IEnumerable<Vector2> Corners()
+        {
+            Vector2 h = Half;
+            foreach (Vector2 d in new[] { new Vector2(1, 1), new Vector2(1, -1), new Vector2(-1, 1), new Vector2(-1, -1) })
+                yield return ToWorld(new Vector2(d.x * h.x, d.y * h.y));
+        }
+
         internal override Vector2 Closest(Vector2 p)
         {
             Vector2 l = ToLocal(p), h = Half;
@@ -155,13 +162,7 @@ namespace UnityEngine
             if (a is CircleCollider2D ca) return b.Contains(a.Center, ca.WorldRadius);
             if (b is CircleCollider2D cb) return a.Contains(b.Center, cb.WorldRadius);
             // two boxes: a corner of one inside the other, or their centres inside each other
-            return a.Contains(b.Center, 0) || b.Contains(a.Center, 0) || Corners(a).Any(p => b.Contains(p, 0)) || Corners(b).Any(p => a.Contains(p, 0));
-        }
-
-        static IEnumerable<Vector2> Corners(Collider2D box)
-        {
-            foreach (Vector2 d in new[] { new Vector2(1, 1), new Vector2(1, -1), new Vector2(-1, 1), new Vector2(-1, -1) })
-                yield return box.Closest(box.Center + d * 1e4f);
+            return a.Contains(b.Center, 0) || b.Contains(a.Center, 0) || ((BoxCollider2D)a).Corners().Any(p => b.Contains(p, 0)) || ((BoxCollider2D)b).Corners().Any(p => a.Contains(p, 0));
         }
 
         /// <summary>One fixed step: bodies move, then each newly touching pair with a trigger in it is told.</summary>
