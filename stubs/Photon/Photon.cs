@@ -1,6 +1,6 @@
-// Stand-in for Photon networking (PUN): not the game server. One local client in a local room, and it is the
-// master. RPCs that reach this client call the [PunRPC] method at once; what goes to other clients is kept in
-// PhotonNetwork.SentToOthers. Prefabs are found by name among the prefab templates.
+// Stand-in for Photon networking (PUN): not the game server. One local client in a local room, the master
+// unless it joins as a guest. RPCs that reach this client call the [PunRPC] method at once; what goes to other
+// clients is kept in PhotonNetwork.SentToOthers. Prefabs are found by name among the prefab templates.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -94,12 +94,14 @@ public static class PhotonNetwork
     public static PhotonPlayer player { get; private set; } = new PhotonPlayer(1, "Local");
     public static readonly List<PhotonPlayer> playerList = new List<PhotonPlayer> { player };
     public static bool inRoom { get; private set; }
-    public static bool isMasterClient { get { return inRoom; } }
+    static bool master;
+    public static bool isMasterClient { get { return inRoom && master; } }
 
-    /// <summary>Host side: this client joins the local room, and every behaviour hears OnJoinedRoom.</summary>
-    public static void JoinLocalRoom()
+    /// <summary>Host side: this client joins the local room, as its master or as a guest, and every behaviour hears OnJoinedRoom.</summary>
+    public static void JoinLocalRoom(bool asMaster = true)
     {
         inRoom = true;
+        master = asMaster;
         Engine.Broadcast("OnJoinedRoom");
     }
 

@@ -84,6 +84,8 @@ namespace UnityEngine
         public static GameObject[] FindGameObjectsWithTag(string tag) { return Engine.Active().Where(g => g.tag == tag).ToArray(); }
     }
 
+    public enum Space { World, Self }
+
     public class Transform : Component
     {
         Transform parentField;
@@ -144,8 +146,8 @@ namespace UnityEngine
             return Div(Quaternion.Inverse(localRotation) * (inParent - localPosition), localScale);
         }
 
-        /// <summary>Moves along the object's own axes (its scale is not applied), as Space.Self does.</summary>
-        public void Translate(Vector3 translation) { position += rotation * translation; }
+        /// <summary>Moves along the object's own axes (its scale is not applied), or along the world's with Space.World.</summary>
+        public void Translate(Vector3 translation, Space relativeTo = Space.Self) { position += relativeTo == Space.World ? translation : rotation * translation; }
         public void Translate(float x, float y, float z) { Translate(new Vector3(x, y, z)); }
         public void Rotate(Vector3 eulers) { localRotation = localRotation * Quaternion.Euler(eulers); }
 
