@@ -36,7 +36,7 @@ public static class LocalMatch
         Console.WriteLine("Games counted for an ad: " + ShowAdAfterGame.Instance.currentScore + " of " + ShowAdAfterGame.Instance.requiredScore
             + "; analytics events: " + string.Join(", ", Analytics.Events.Select(e => e.Name)));
         Console.WriteLine("Stains on the arena: " + GameObject.Find("Arena").GetComponentsInChildren<StainLayer>().Length
-            + "; exceptions logged: " + Engine.Errors.Count + " (bots' catches: a bot has no score text)");
+            + "; exceptions logged: " + Engine.Errors.Count);
     }
 
     static void Press(PlayerControlButton button)

@@ -148,7 +148,8 @@ public class DeathManager : MonoBehaviour {
         {
             if(PlayerCountManager.instance.playerCount == 1)
             {
-                botLives = new int[1];
+                //slot 1 answers the extra spawn below; it has no lives, so one bot plays
+                botLives = new int[2];
                 for (int i = 0; i < 1; i++)
                 {
                     StartCoroutine(WaitAndSpawnCharacter(-1, i, 0f, true));

@@ -170,11 +170,11 @@ public class PlayerMovement : MonoBehaviour
 		Debug.Log("trying to get unstuck");
 		if(hit)
 		{
-			transform.Translate(transform.up*.5f);
+			transform.Translate(transform.up*.5f, Space.World);
 		}
 		else
 		{
-			transform.Translate(transform.up*-.5f);
+			transform.Translate(transform.up*-.5f, Space.World);
 		}
 	}
 
@@ -239,8 +239,7 @@ public class PlayerMovement : MonoBehaviour
 			}
 			else
 			{
-				// If no ground lies within 1.5, both branches look 5.0 along local up for the
-				// opposite surface.
+				// If no ground lies within 1.5, look 5.0 the other way for the opposite surface.
 				if(transform.localScale.y>0)
 				{
 					startA = Physics2D.Raycast(dirA,transform.up,5.0f,groundLayerMask);
@@ -249,8 +248,8 @@ public class PlayerMovement : MonoBehaviour
 				}
 				else
 				{
-					startA = Physics2D.Raycast(dirA,transform.up,5.0f,groundLayerMask);
-					startB = Physics2D.Raycast(dirB,transform.up,5.0f,groundLayerMask);
+					startA = Physics2D.Raycast(dirA,-transform.up,5.0f,groundLayerMask);
+					startB = Physics2D.Raycast(dirB,-transform.up,5.0f,groundLayerMask);
 					Debug.DrawLine(transform.position,transform.position-transform.up,Color.red);
 				}
 				
@@ -379,7 +378,10 @@ public class PlayerMovement : MonoBehaviour
 					{
 						points = 3;
 					}
-					myScoreText.IncreaseScore(points);
+					if(myScoreText)
+					{
+						myScoreText.IncreaseScore(points);
+					}
 					newtext.GetComponentInChildren<TMPro.TextMeshPro>().text = "+"+points;
 
 					if(StatisticsManager.Instance)
@@ -447,7 +449,7 @@ public class PlayerMovement : MonoBehaviour
 			t +=Time.deltaTime;
 			if(killedByObject)
 			{
-				transform.Translate((killedByObject.position-transform.position)*Time.deltaTime*2);
+				transform.Translate((killedByObject.position-transform.position)*Time.deltaTime*2, Space.World);
 			}
 			else
 			{

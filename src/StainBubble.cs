@@ -17,7 +17,7 @@ public class StainBubble : MonoBehaviour
         upDirection.y += Random.Range(-0.8f, 0.8f);
         upDirection.Normalize();
 
-        myBody.AddForce(upDirection * Random.Range(2, 3), ForceMode2D.Impulse);
+        myBody.AddForce(upDirection * Random.Range(2f, 3f), ForceMode2D.Impulse);
         myBody.AddTorque(Random.Range(-15, 15), ForceMode2D.Impulse);
     }
 

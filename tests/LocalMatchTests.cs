@@ -77,8 +77,10 @@ public class LocalMatchTests : GameTest
         Assert.Equal(LocalScene.WallRunRadius, Radius(p), 0.1f);
 
         p.currentSpeed = 0;
+        p.transform.position = LocalScene.OnCircle(45, LocalScene.WallRunRadius);
         Engine.RunSeconds(0.35f);
         Assert.Contains("trying to get unstuck", Debug.Logs);
+        Assert.Equal(45, Mathf.Atan2(p.transform.position.y, p.transform.position.x) * Mathf.Rad2Deg, 0.5f);
     }
 
     [Fact]
@@ -86,9 +88,13 @@ public class LocalMatchTests : GameTest
     {
         Match(2);
         PlayerMovement catcher = P(0), victim = P(1);
-        Touch(victim, catcher.myKillArea.position);
+        catcher.transform.position = LocalScene.OnCircle(270, LocalScene.RunRadius);
+        Engine.Step();
+        Touch(victim, catcher.myKillArea.position + catcher.transform.right * 0.6f);
         Assert.True(!victim.isFree && catcher.isHittingSomeone);
-        Engine.RunSeconds(0.95f);
+        Engine.RunSeconds(0.3f);
+        Assert.InRange(Vector3.Distance(victim.transform.position, catcher.myKillArea.position), 0, 0.4f);
+        Engine.RunSeconds(0.65f);
         Assert.True(victim.isDead);
         Assert.Equal("3 pts  2 lives", Score(0));
         Assert.Equal("+3", GameObject.Find("PlusScoreText(Clone)").GetComponentInChildren<TextMeshPro>().text);
@@ -180,6 +186,8 @@ public class LocalMatchTests : GameTest
         Touch(P(0), P(-1).myKillArea.position);
         Engine.RunSeconds(2);
         Assert.Equal("0 pts  1 lives", Score(0));
+        Assert.Equal(new[] { -1, 0 }, StatisticsManager.Instance.catches.Single());
+        Assert.Empty(Engine.Errors);
         Touch(P(0), P(-1).myKillArea.position);
         Engine.RunSeconds(1);
         Assert.True(DeathManager.instance.gameHasEnded);
@@ -193,6 +201,12 @@ public class LocalMatchTests : GameTest
         Engine.RunSeconds(1);
         Assert.True(DeathManager.instance.gameHasEnded);
         Assert.Equal("2 pts  2 lives", Score(0));
+
+        Engine.Reset();
+        Match(1);
+        Engine.RunSeconds(1);
+        Assert.Single(Object.FindObjectsOfType<BotMovement>());
+        Assert.Empty(Engine.Errors);
     }
 
     [Fact]
