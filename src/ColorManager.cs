@@ -157,7 +157,11 @@ public class ColorManager : MonoBehaviour
             {
                 hexString = PlayerPrefs.GetString("ColorPlayer" + i);
                 // A missing or unparsable entry leaves that player's colour unchanged.
-                ColorUtility.TryParseHtmlString(hexString, out playerColors[i]);
+                Color loadedColor;
+                if (ColorUtility.TryParseHtmlString(hexString, out loadedColor))
+                {
+                    playerColors[i] = loadedColor;
+                }
             }
         }
     }

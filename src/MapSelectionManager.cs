@@ -19,6 +19,11 @@ public class MapSelectionManager : MonoBehaviour {
 
             LoadAllowedGameScenes();
         }
+        else
+        {
+            //the menu loaded again: this copy uses the kept instance's saved choices
+            allowedGameScenes = Instance.allowedGameScenes;
+        }
     }
     
     public void LoadRandomAllowedMap()

@@ -17,6 +17,10 @@ public class RemoteOnlineModeActive : MonoBehaviour {
         StartCoroutine(WaitAndCheckMode());
     }
 
+    void OnDestroy() {
+        RemoteSettings.Updated -= new RemoteSettings.UpdatedEventHandler(HandleRemoteUpdate);
+    }
+
     IEnumerator WaitAndCheckMode() {
         yield return new WaitForSeconds(1);
         SetActiveOrInactive();

@@ -38,6 +38,8 @@ public class MenuTests : GameTest
         c.originalColors = (Color[])Originals.Clone(); c.playerColors = (Color[])Originals.Clone(); c.playerWeapons = new[] { new Sprite(), new Sprite(), new Sprite() };
     });
 
+    static MapSelectionManager Maps() => Make<MapSelectionManager>(t => { t.allAvailableGameScenes = Enumerable.Range(0, 3).Select(i => new SceneObject("Map" + i)).ToArray(); t.allowedGameScenes = new bool[3]; });
+
     // the menu scene, UI events wired to their handlers
     void Menu()
     {
@@ -59,7 +61,7 @@ public class MenuTests : GameTest
         shields.onValueChanged.AddListener(_ => s.HandleToggleSwitch());
         var c = Make<AllowAllCrystalsToggle>(t => crystals = t.myToggle = t.gameObject.AddComponent<Toggle>());
         crystals.onValueChanged.AddListener(_ => c.HandleToggleSwitch());
-        var manager = Make<MapSelectionManager>(t => { t.allAvailableGameScenes = Enumerable.Range(0, 3).Select(i => new SceneObject("Map" + i)).ToArray(); t.allowedGameScenes = new bool[3]; });
+        var manager = Maps();
         maps = Enumerable.Range(0, 3).Select(i => Build.Make<MapSelectionButton>("Map" + i, b =>
         {
             b.mapManagerMapID = i; b.checkMarkImage = new GameObject("Check"); b.crossImage = new GameObject("Cross");
@@ -126,6 +128,8 @@ public class MenuTests : GameTest
         Press(maps[2]);
         Equal(("xvx", 0), (Marks, GetInt("AllowedGameScenes2", 1)));
         for (int i = 0; i < 6; i++) { play.onClick.Invoke(); Equal("Map1", Engine.activeScene); }
+        Maps().LoadRandomAllowedMap();
+        Equal("Map1", Engine.activeScene);
     }
 
     [Fact]
@@ -167,6 +171,10 @@ public class MenuTests : GameTest
         Engine.RunSeconds(0.6f);
         Equal((false, true), Open());
         RemoteSettings.HostUpdate(new Dictionary<string, object> { ["OnlineModeActive"] = true });
+        Equal((true, false), Open());
+        foreach (var r in UnityEngine.Object.FindObjectsOfType<RemoteOnlineModeActive>()) UnityEngine.Object.Destroy(r.gameObject);
+        Engine.Step();
+        RemoteSettings.HostUpdate(new Dictionary<string, object> { ["OnlineModeActive"] = false });
         Equal((true, false), Open());
     }
 
