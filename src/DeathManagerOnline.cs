@@ -475,8 +475,8 @@ public class DeathManagerOnline : Photon.MonoBehaviour {
             //player or bot to spawn?
             if (!newCharacterIsBot)
             {
-                GameObject player = Instantiate(playerPrefab, finalSpawnTransform.position, Quaternion.identity);
-                player.GetComponent<PlayerMovement>().playerID = playerIndex;
+                GameObject player = PhotonNetwork.Instantiate(playerPrefab.name, finalSpawnTransform.position, Quaternion.identity, 0);
+                player.GetComponent<PlayerMovementOnline>().SetPlayerID(playerIndex);
             }
             else if (PlayerCountManagerOnline.instance.botEnabled)
             {

@@ -346,7 +346,7 @@ public class PlayerMovementOnline : Photon.MonoBehaviour {
         while (t < playerKillingTime && isFree == false) {
             t += Time.deltaTime;
             if (killedByObject) {
-                transform.Translate((killedByObject.position - transform.position) * Time.deltaTime * 2f);
+                transform.Translate((killedByObject.position - transform.position) * Time.deltaTime * 2f, Space.World);
             } else {
                 isFree = true;
                 canMove = true;
@@ -488,7 +488,7 @@ public class PlayerMovementOnline : Photon.MonoBehaviour {
         GameObject newDeathParticles = Instantiate(playerDeathParticles, transform.position, Quaternion.identity);
         if (GetComponent<BotMovement_Online>() && PhotonNetwork.isMasterClient) {
             PhotonNetwork.Destroy(this.gameObject);
-        } else if (GetComponent<BotMovement_Online>() == null) {
+        } else if (GetComponent<BotMovement_Online>() == null && PhotonNetwork.isMasterClient) {
             photonView.RPC("RPCKillPlayerTemporarily", PhotonTargets.AllBufferedViaServer);
         }
     }

@@ -95,9 +95,9 @@ public class SpeedBonusOnline : Photon.MonoBehaviour
 
             if (bonusReadyT >= 1)
             {
-                // Only networked players can collect; the RPC goes to all so every client applies
-                // the same bonus.
-                if (collision.GetComponent<PlayerMovementOnline>())
+                // Only networked players can collect; the master alone sends the RPC, to all, so
+                // every client applies the same bonus once.
+                if (collision.GetComponent<PlayerMovementOnline>() && PhotonNetwork.isMasterClient)
                 {
                     photonView.RPC("RPCCollectBonus", PhotonTargets.All, collision.GetComponent<PlayerMovementOnline>().playerID);
                 }

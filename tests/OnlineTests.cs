@@ -11,11 +11,11 @@ public class OnlineTests : GameTest
     static readonly Vector3 Away = new Vector3(100, 0, 0);
 
     /// <summary>The online scene; this client joins as master and its player comes after 1 s.</summary>
-    static PlayerMovementOnline Join(bool bots = false, bool pickups = false)
+    static PlayerMovementOnline Join(bool bots = false, bool pickups = false, bool master = true)
     {
         OnlineScene.Create(bots);
         if (!pickups) foreach (SpeedBonusOnline b in Object.FindObjectsOfType<SpeedBonusOnline>()) Object.Destroy(b.gameObject);
-        PhotonNetwork.JoinLocalRoom();
+        PhotonNetwork.JoinLocalRoom(master);
         Engine.RunSeconds(1.1f);
         return Object.FindObjectsOfType<PlayerMovementOnline>().Single(p => p.photonView.isMine && !p.photonView.isSceneView);
     }
@@ -99,7 +99,24 @@ public class OnlineTests : GameTest
         Engine.RunSeconds(0.2f);
         Assert.True(other.isFree && !other.isDead && other.GetComponent<SpriteRenderer>().enabled);
         Assert.False(Panel.GetBool("isOpen"));
+        Dm.SpawnNewCharacterForPlayer(0, 0, 0, false);
+        Engine.Step();
+        Assert.Equal(2, Object.FindObjectsOfType<PlayerMovementOnline>().Count(p => p.playerID == 0 && p.photonView.creatorID == PhotonNetwork.player.ID));
         Assert.Empty(Engine.Errors);
+    }
+
+    [Fact]
+    public void AGuestLeavesPickupsAndRespawnsToTheMaster()
+    {
+        PlayerMovementOnline me = Join(false, true, false), other = Other(1, At(0));
+        me.transform.position = Object.FindObjectsOfType<SpeedBonusOnline>().Single(b => b.myBonusType == SpeedBonusOnline.BonusType.Life).transform.position;
+        Engine.Step(2);
+        Place(other, me, 180);
+        other.RPCKillOtherPlayer(0, false);
+        Engine.RunSeconds(2.5f);
+        Assert.True(me.isDead);
+        Assert.Equal(3, Dm.livesLeft[0]);
+        Assert.DoesNotContain(PhotonNetwork.SentToOthers, r => r.method == "RPCCollectBonus" || r.method == "RPCKillPlayerTemporarily");
     }
 
     [Fact]
