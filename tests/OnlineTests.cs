@@ -10,7 +10,7 @@ public class OnlineTests : GameTest
     static DeathManagerOnline Dm => DeathManagerOnline.instance;
     static readonly Vector3 Away = new Vector3(100, 0, 0);
 
-    /// <summary>The online scene; this client joins as master and its player comes after 1 s.</summary>
+    /// <summary>The online scene; this client joins, as master unless told otherwise, and its player comes after 1 s.</summary>
     static PlayerMovementOnline Join(bool bots = false, bool pickups = false, bool master = true)
     {
         OnlineScene.Create(bots);
