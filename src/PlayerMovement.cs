@@ -86,7 +86,7 @@ public class PlayerMovement : MonoBehaviour
 
 		if(playerSpawnTextPrefab)
 		{
-			GameObject newtext = (GameObject) Instantiate(playerSpawnTextPrefab,transform.position,Quaternion.identity);
+			GameObject newtext = Instantiate(playerSpawnTextPrefab,transform.position,Quaternion.identity);
 			TMPro.TextMeshPro myText = newtext.GetComponentInChildren<TMPro.TextMeshPro>();
 			myText.color = ColorManager.instance.GetPlayerColor(playerID);
 			// playerID is zero-based, so player 0 is labelled "P1".
@@ -150,7 +150,7 @@ public class PlayerMovement : MonoBehaviour
 		if(positionCheckT<=0.0f)
 		{
 			positionCheckT=.1f;
-			float dist = Vector2.Distance((Vector2)oldPosition,(Vector2) transform.position);
+			float dist = Vector2.Distance(oldPosition, transform.position);
 				oldPosition = transform.position;
 			if(dist<.2f)
 			{
@@ -364,7 +364,7 @@ public class PlayerMovement : MonoBehaviour
 
 			if(plusScoreTextPrefab)
 			{
-				GameObject newtext = (GameObject) Instantiate(plusScoreTextPrefab,transform.position,transform.rotation);
+				GameObject newtext = Instantiate(plusScoreTextPrefab,transform.position,transform.rotation);
 				newtext.GetComponentInChildren<TMPro.TextMeshPro>().color = GetComponent<PlayerColor>().myColor;
 				int points =0;
 				if(playerToKill)
@@ -484,7 +484,7 @@ public class PlayerMovement : MonoBehaviour
 			// canMove turns back on with zero speed so gravity still acts on the corpse until it
 			// is destroyed after 1 second.
 			canMove=true;
-			GameObject particles = (GameObject) Instantiate(playerHitParticles,transform.position,Quaternion.identity);
+			GameObject particles = Instantiate(playerHitParticles,transform.position,Quaternion.identity);
 			StainBubble[] bubbles = particles.GetComponentsInChildren<StainBubble>();
 			Color myColor = GetComponent<PlayerColor>().myColor;
 			for(int i = 0;i<bubbles.Length;i++)
@@ -544,7 +544,7 @@ public class PlayerMovement : MonoBehaviour
 
 	void DestroyPlayer()
 	{
-		GameObject particles = (GameObject) Instantiate(playerDeathParticles,transform.position,Quaternion.identity);
+		GameObject particles = Instantiate(playerDeathParticles,transform.position,Quaternion.identity);
 		Destroy(gameObject);
 	}
 }

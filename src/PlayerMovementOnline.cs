@@ -60,7 +60,7 @@ public class PlayerMovementOnline : Photon.MonoBehaviour {
 
         PlayerScoreTextOnline[] t = FindObjectsOfType<PlayerScoreTextOnline>();
         for (int i = 0; i < t.Length; i++) {
-            if ((int)t[i].playerID == this.playerID) {
+            if (t[i].playerID == this.playerID) {
                 myScoreText = t[i];
                 t[i].EnableText();
             }
@@ -106,7 +106,7 @@ public class PlayerMovementOnline : Photon.MonoBehaviour {
 		isGrounded = Physics2D.OverlapCircle (groundCheck.position,groundRadius,groundLayerMask);
 
 		if (rotateTowardsCenter) {
-			Vector2 towards = (Vector2)centerPoint - (Vector2)transform.position;
+			Vector2 towards = centerPoint - (Vector2)transform.position;
 			float rotateAngle = Mathf.Atan2 (towards.y, towards.x) * 180 / Mathf.PI + 90;
 			transform.rotation = Quaternion.AngleAxis (rotateAngle, Vector3.forward);
 		}
@@ -119,20 +119,20 @@ public class PlayerMovementOnline : Photon.MonoBehaviour {
             RaycastHit2D hit1;
             RaycastHit2D hit2;
             if (transform.localScale.y > 0) {
-                hit1 = Physics2D.Raycast((Vector2)outwards1, (Vector2)(-transform.up), 2.5f, groundLayerMask);
-                hit2 = Physics2D.Raycast((Vector2)outwards2, (Vector2)(-transform.up), 2.5f, groundLayerMask);
+                hit1 = Physics2D.Raycast(outwards1, -transform.up, 2.5f, groundLayerMask);
+                hit2 = Physics2D.Raycast(outwards2, -transform.up, 2.5f, groundLayerMask);
 
                 Debug.DrawLine(transform.position, transform.position + transform.up, Color.red);
             } else {
-                hit1 = Physics2D.Raycast((Vector2)outwards1, (Vector2)(transform.up), 2.5f, groundLayerMask);
-                hit2 = Physics2D.Raycast((Vector2)outwards2, (Vector2)(transform.up), 2.5f, groundLayerMask);
+                hit1 = Physics2D.Raycast(outwards1, transform.up, 2.5f, groundLayerMask);
+                hit2 = Physics2D.Raycast(outwards2, transform.up, 2.5f, groundLayerMask);
 
                 Debug.DrawLine(transform.position, transform.position - transform.up, Color.red);
             }
 
             if (hit1 && hit2) {
 				Vector3 towards = hit2.point - hit1.point;
-				float rotateAngle = (float)Mathf.Atan2 (towards.y, towards.x) * 180 / Mathf.PI;
+				float rotateAngle = Mathf.Atan2 (towards.y, towards.x) * 180 / Mathf.PI;
 				if (rotateAngle < 0) {
 					rotateAngle = rotateAngle % 360;
 				}
@@ -141,7 +141,7 @@ public class PlayerMovementOnline : Photon.MonoBehaviour {
 
 
 		} else if (rotateTowardsGround) {
-			Vector2 towards = (Vector2)centerPoint - (Vector2)transform.position;
+			Vector2 towards = centerPoint - (Vector2)transform.position;
 			float rotateAngle = Mathf.Atan2 (towards.y, towards.x) * 180 / Mathf.PI +90;
 			transform.rotation = Quaternion.AngleAxis (rotateAngle, Vector3.forward);
 		}
@@ -364,7 +364,7 @@ public class PlayerMovementOnline : Photon.MonoBehaviour {
                 if (GetComponent<BotMovement_Online>()) {
                     theKillerID = GetComponent<BotMovement_Online>().botID;
                 }  else {
-                    DeathManagerOnline.instance.DecreasePlayerLife((int)playerID);
+                    DeathManagerOnline.instance.DecreasePlayerLife(playerID);
                 }
             }
 
@@ -382,7 +382,7 @@ public class PlayerMovementOnline : Photon.MonoBehaviour {
             }
             PlayerScoreTextOnline[] scoreTexts = FindObjectsOfType<PlayerScoreTextOnline>();
             for (int i = 0; i < scoreTexts.Length; i++) {
-                if ((int)scoreTexts[i].playerID == this.playerID) {
+                if (scoreTexts[i].playerID == this.playerID) {
                     scoreTexts[i].UpdateScore();
                 }
             }
@@ -430,7 +430,7 @@ public class PlayerMovementOnline : Photon.MonoBehaviour {
             myPlayerController.DeactivateButton();
             GameObject.FindGameObjectWithTag("EndscorePanel").GetComponent<Animator>().SetBool("isOpen", true);
 
-            int myScore = DeathManagerOnline.instance.playerScores[(int)playerID];
+            int myScore = DeathManagerOnline.instance.playerScores[playerID];
             GameObject.Find("EndscoreText").GetComponent<TextMeshProUGUI>().text = "You scored " + myScore + " points!";
 
             FindObjectOfType<ReturnToMenuText>().StartCountdown();
