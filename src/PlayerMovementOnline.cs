@@ -58,11 +58,11 @@ public class PlayerMovementOnline : Photon.MonoBehaviour {
             myControlButton.SetPlayerToControl(this);
         }
 
-        PlayerScoreTextOnline[] t = FindObjectsOfType<PlayerScoreTextOnline>();
-        for (int i = 0; i < t.Length; i++) {
-            if (t[i].playerID == this.playerID) {
-                myScoreText = t[i];
-                t[i].EnableText();
+        PlayerScoreTextOnline[] scoreTexts = FindObjectsOfType<PlayerScoreTextOnline>();
+        for (int i = 0; i < scoreTexts.Length; i++) {
+            if (scoreTexts[i].playerID == this.playerID) {
+                myScoreText = scoreTexts[i];
+                scoreTexts[i].EnableText();
             }
         }
 
@@ -175,8 +175,8 @@ public class PlayerMovementOnline : Photon.MonoBehaviour {
             futurePos += -transform.up * gravityMoveSpeed;
         }
         futurePos += transform.right * Mathf.Min(currentSpeed,maxSpeed);
-        Vector3 normalized = futurePos - transform.position;
-        Debug.DrawLine(transform.position,transform.position + normalized, Color.cyan);
+        Vector3 direction = futurePos - transform.position;
+        Debug.DrawLine(transform.position,transform.position + direction, Color.cyan);
         return futurePos - transform.position;
     }
 
